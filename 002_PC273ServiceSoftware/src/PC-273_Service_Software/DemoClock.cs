@@ -1,4 +1,5 @@
 using System.Threading;
+using PCI273_Lib;
 
 namespace PCI273service
 {

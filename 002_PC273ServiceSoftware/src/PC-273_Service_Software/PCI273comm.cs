@@ -88,6 +88,7 @@ namespace PCI273service
             }
             else
             {
+                PCItime.IsDOY = false;
                 if ((PCItime.Year > 99) || (PCItime.Month < 1) || (PCItime.Month > 12) || 
                     (PCItime.Day < 1) || (PCItime.Day > 31))
                 {

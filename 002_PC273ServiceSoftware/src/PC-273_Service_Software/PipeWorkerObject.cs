@@ -3,6 +3,7 @@ using System.IO.Pipes;
 using System.IO;
 using System.Xml.Serialization;
 using System.Threading;
+using PCI273_Lib;
 
 namespace PCI273service
 {
@@ -12,6 +13,9 @@ namespace PCI273service
         private const int STATUS_INITIALIZE = 0;
         private const int STATUS_WAITING_FOR_CONNECTION = 1;
         private const int STATUS_ALREADY_CONNECTED_ONCE = 2;
+        // Mono off Windows has no message mode
+        private static readonly PipeTransmissionMode TRANSMISSION_MODE =
+            Environment.OSVersion.Platform == PlatformID.Win32NT ? PipeTransmissionMode.Message : PipeTransmissionMode.Byte;
 
         private TimeCodeInfo _PCItime;
         private PipeSecurity _PipeSecurity;
@@ -27,7 +31,7 @@ namespace PCI273service
             _PipeSecurity = ps;
 
             pipeServer = new NamedPipeServerStream("ES273PIPE",
-                PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, PipeTransmissionMode.Message, PipeOptions.Asynchronous,
+                PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, TRANSMISSION_MODE, PipeOptions.Asynchronous,
                 1000, 1000, _PipeSecurity);
 
             _Status = STATUS_INITIALIZE;
@@ -62,7 +66,7 @@ namespace PCI273service
                         pipeServer.Dispose();
                         pipeServer = null;
                         pipeServer = new NamedPipeServerStream("ES273PIPE",
-                            PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, PipeTransmissionMode.Message, PipeOptions.Asynchronous,
+                            PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, TRANSMISSION_MODE, PipeOptions.Asynchronous,
                             1000, 1000, _PipeSecurity);
 
                         pipeServer.BeginWaitForConnection(new AsyncCallback(PipeCallBack), null);

@@ -5,6 +5,7 @@ using System.Security.Principal;
 using System.Security.AccessControl;
 using System.IO;
 using System.Threading;
+using PCI273_Lib;
 
 namespace PCI273service
 {
@@ -19,14 +20,18 @@ namespace PCI273service
 
         public ServerPipe(ref TimeCodeInfo PCItime)
         {
-            NamedPipeServerStream security = new NamedPipeServerStream("seedPipe123",
-                PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.None,
-                1000, 1000);
+            // Mono off Windows has no pipe ACLs: the workers get no PipeSecurity there
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                NamedPipeServerStream security = new NamedPipeServerStream("seedPipe123",
+                    PipeDirection.InOut, 1, PipeTransmissionMode.Message, PipeOptions.None,
+                    1000, 1000);
                 
-            pipeSecurity = security.GetAccessControl();
-            security.Close();
-            PipeAccessRule pipeRule = new PipeAccessRule("Everyone", PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
-            pipeSecurity.AddAccessRule(pipeRule);
+                pipeSecurity = security.GetAccessControl();
+                security.Close();
+                PipeAccessRule pipeRule = new PipeAccessRule("Everyone", PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
+                pipeSecurity.AddAccessRule(pipeRule);
+            }
 
             _PCItime = PCItime;
 

@@ -109,6 +109,10 @@ namespace PCI273control
                     }
                     
                 }
+                else
+                {
+                    break;  //end of the pipe: Mono leaves IsConnected true there
+                }
             }
             pipeClient.Close();
             pipeClient.Dispose();

@@ -153,7 +153,7 @@ namespace PCI273control
             {
                 try
                 {
-                    DateTime date = new DateTime(tci.Year, tci.Month, tci.Day, tci.Hour, tci.Minute, tci.Second);
+                    DateTime date = new DateTime(2000 + tci.Year, tci.Month, tci.Day, tci.Hour, tci.Minute, tci.Second);
 
                     switch (cmbDisplayFormat.SelectedIndex)
                     {
@@ -299,7 +299,12 @@ namespace PCI273control
 		}
 	
 		private void cmbDisplayFormat_SelectedIndexChanged(object sender, EventArgs e)
-		{}
+		{
+			if(!_Loading)
+			{
+				SettingsChanged();
+			}	
+		}
 
 		private void chkEnableUpdate_CheckedChanged(object sender, EventArgs e)
 		{
@@ -424,7 +429,10 @@ namespace PCI273control
 		private void llblHelp_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			string helpPath = "PC273.htm";
-			System.Diagnostics.Process.Start(helpPath);
+			if (Environment.OSVersion.Platform == PlatformID.Unix)
+				System.Diagnostics.Process.Start("xdg-open", helpPath);  // Mono's shell execute opens no document
+			else
+				System.Diagnostics.Process.Start(helpPath);
 		}
 
 		protected override void Dispose(bool disposing)
