@@ -409,7 +409,7 @@ namespace PCI273control
 
             UpdateServiceControls(ServiceControllerStatus.Stopped);
 
-            DisposeClientPipe();
+            if (clientPipe != null) DisposeClientPipe();
 
             lblCardTime.Text = "----";
             lblLockStatus.Text = "";
