@@ -70,6 +70,7 @@ namespace PCI273service
             
             _MaxUpdateSecondCounter = GetSecondsBetweenUpdateFromIndex(_unitSettings.UpdateFrequency);
 
+            _ExitMainLoop = false;
             MainLoopThread = new Thread(new ThreadStart(MainLoop));
             MainLoopThread.Start();
 
@@ -79,8 +80,6 @@ namespace PCI273service
         private void MainLoop()
         {
             int lastSecond = -1;
-
-            _ExitMainLoop = false;
 
             while (_ExitMainLoop == false)
             {
