@@ -59,7 +59,7 @@ namespace PC273.Tests
             SetRegister(4, minute, second, 0, 0, year, month, day, hour, 0, 0, 0, status);
         }
 
-        public void SetRegister(int address, params int[] values)
+        private void SetRegister(int address, params int[] values)
         {
             using (FileStream card = new FileStream(Dir + "card", FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
             {
