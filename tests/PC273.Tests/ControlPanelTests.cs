@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using PCI273_Lib;
 using PCI273control;
@@ -58,6 +60,12 @@ namespace PC273.Tests
                 if (_ServiceProcess != null)
                     TestPlace.WaitFor(() => !Directory.Exists(_ServiceProcess));
             }
+        }
+
+        // The service's ends of its pipe's connections: Mono's pipe is a Unix socket
+        private static int PipeConnections()
+        {
+            return File.ReadAllLines("/proc/net/unix").Count(line => line.EndsWith("CoreFxPipe_ES273PIPE") && line.Contains(" 03 "));
         }
 
         private static TimeCodeInfo CardTime(int year, int month, int day, bool isDOY)
@@ -197,6 +205,8 @@ namespace PC273.Tests
                 panel.NoteService();
                 TestPlace.WaitFor(() => panel.Text("lblCardTime") == "12-10-2026  23:59:01");
                 Assert.Equal("Locked", panel.Text("lblLockStatus"));
+                Thread.Sleep(1000);  // the watch thread saw it running too
+                Assert.Equal(1, PipeConnections());
 
                 panel.Get<CheckBox>("chkEnableUpdate").Checked = true;
                 panel.Get<Button>("btnApply").PerformClick();

@@ -104,6 +104,22 @@ namespace PC273.Tests
             }
         }
 
+        [Fact]
+        public void ATimeCodeBeforeTheClientsHandlers_CrashesNothing()
+        {
+            using (TestPlace place = new TestPlace())
+            {
+                place.SetCardTime(26, 12, 10, 23, 59, 1, LOCKED_AND_VALID);
+                RunService(() =>
+                {
+                    new ClientPipe();  // no handlers yet: the time waiting at the service comes at once
+                    Thread.Sleep(500);
+                    Connect();
+                    WaitForReceived(tci => tci.Second == 1);
+                });
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

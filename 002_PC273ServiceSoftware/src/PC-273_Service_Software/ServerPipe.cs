@@ -29,7 +29,7 @@ namespace PCI273service
                 
                 pipeSecurity = security.GetAccessControl();
                 security.Close();
-                PipeAccessRule pipeRule = new PipeAccessRule("Everyone", PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
+                PipeAccessRule pipeRule = new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), PipeAccessRights.ReadWrite | PipeAccessRights.Synchronize, AccessControlType.Allow);
                 pipeSecurity.AddAccessRule(pipeRule);
             }
 

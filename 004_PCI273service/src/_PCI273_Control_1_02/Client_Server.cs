@@ -10,6 +10,7 @@ namespace PCI273control
     class ClientPipe
     {
         const int PIPE_CONNECT_TIMEOUT = 1000;
+        const string MESSAGE_END = "</TimeCodeInfo>";
         NamedPipeClientStream pipeClient;
         StreamWriter sw;
         StreamReader sr;
@@ -86,26 +87,35 @@ namespace PCI273control
         {
             char[] temp = new char[10000];
             int len = 0;
+            int end;
+            string received = "";
             //--- here we receive the data from the pipe
             while (pipeClient.IsConnected && _ClosePipe == false)
             {
                 len = sr.Read(temp, 0, 5000);
                 if (len>0)
                 {
-                    try
+                    //--- a read may hold part of a message or several: each ends with MESSAGE_END
+                    received += new string(temp, 0, len);
+                    while ((end = received.IndexOf(MESSAGE_END)) >= 0)
                     {
-                        XmlSerializer serializer =
-                        new XmlSerializer(typeof(PCI273_Lib.TimeCodeInfo));
-                        var reader = new StringReader(new string(temp, 0, len));
-                        //--- do deserialization of data
-                        PCI273_Lib.TimeCodeInfo tci = (PCI273_Lib.TimeCodeInfo)
-                            serializer.Deserialize(reader);
-                        Thread.Sleep(10);
-                        OnTimeCodeReceived(tci);
-                    }
-                    catch (InvalidOperationException)  //no time code info send
-                    {
+                        string message = received.Substring(0, end + MESSAGE_END.Length);
+                        received = received.Substring(message.Length);
+                        try
+                        {
+                            XmlSerializer serializer =
+                            new XmlSerializer(typeof(PCI273_Lib.TimeCodeInfo));
+                            var reader = new StringReader(message);
+                            //--- do deserialization of data
+                            PCI273_Lib.TimeCodeInfo tci = (PCI273_Lib.TimeCodeInfo)
+                                serializer.Deserialize(reader);
+                            Thread.Sleep(10);
+                            OnTimeCodeReceived(tci);
+                        }
+                        catch (InvalidOperationException)  //no time code info send
+                        {
 
+                        }
                     }
                     
                 }
@@ -122,11 +132,12 @@ namespace PCI273control
         
         private void OnTimeCodeReceived(PCI273_Lib.TimeCodeInfo tci)
         {
-            TimeCodeReceived(this,new PCI273_Lib.TimeCodeEventArgs(tci));
+            //--- the thread starts in the constructor: the caller may not have subscribed yet
+            if (TimeCodeReceived != null) TimeCodeReceived(this,new PCI273_Lib.TimeCodeEventArgs(tci));
         }
         private void OnPipeBroken()
         {
-            PipeBroken(this);
+            if (PipeBroken != null) PipeBroken(this);
         }
     }
 }

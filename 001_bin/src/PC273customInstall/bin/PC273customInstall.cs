@@ -39,10 +39,10 @@ namespace CustomInstallAction
                 try
                 {
                     AddDirectorySecurity(dir, System.Environment.MachineName + "\\" + "ASPNET",
-                                    FileSystemRights.Modify, AccessControlType.Allow);
+                                    FileSystemRights.ReadAndExecute, AccessControlType.Allow);
 
                     AddDirectorySecurity(dir, System.Environment.MachineName + "\\" + "ASPNET",
-                                    FileSystemRights.Write, AccessControlType.Allow);
+                                    FileSystemRights.Read, AccessControlType.Allow);
 
                     RemoveDirectorySecurity(dir, System.Environment.MachineName + "\\" + "ASPNET",
                                     FileSystemRights.Delete, AccessControlType.Deny);
@@ -56,10 +56,10 @@ namespace CustomInstallAction
                     try
                     {
                         AddDirectorySecurity(dir, "NT AUTHORITY" + "\\" + "LOCAL SERVICE",
-                                    FileSystemRights.Modify, AccessControlType.Allow);
+                                    FileSystemRights.ReadAndExecute, AccessControlType.Allow);
 
                         AddDirectorySecurity(dir, "NT AUTHORITY" + "\\" + "LOCAL SERVICE",
-                                        FileSystemRights.Write, AccessControlType.Allow);
+                                        FileSystemRights.Read, AccessControlType.Allow);
 
 
                         RemoveDirectorySecurity(dir, "NT AUTHORITY" + "\\" + "LOCAL SERVICE",

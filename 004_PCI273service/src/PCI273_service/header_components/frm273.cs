@@ -15,8 +15,10 @@ namespace PCI273control
         private const int FORMAT_MMDDYYYY = 0;
         private const int FORMAT_DDMMYYYY = 1;
         private const int FORMAT_MONTHDDYYYY = 2;
+        private const int SERVICE_START_TIMEOUT = 30;  //seconds, as long as Windows waits for a service to start
 
         private ClientPipe clientPipe;
+        private object _ClientPipeLock = new object();
         private UnitSettings unitSettings;
         private Thread _DetectServiceStartThread;
         private PC273serviceController pc273Controller;
@@ -97,9 +99,13 @@ namespace PCI273control
 
         private void CreateNewClientPipe()
         {
-            clientPipe = new ClientPipe();
-            clientPipe.TimeCodeReceived += new ClientPipe.TimeCodeReceivedHandler(clientPipe_TimeCodeReceived);
-            clientPipe.PipeBroken += new ClientPipe.PipeBrokenHandler(clientPipe_PipeBroken);
+            lock (_ClientPipeLock)
+            {
+                if (clientPipe != null && clientPipe.PipeIsConnected) return;  //the other thread has connected already
+                clientPipe = new ClientPipe();
+                clientPipe.TimeCodeReceived += new ClientPipe.TimeCodeReceivedHandler(clientPipe_TimeCodeReceived);
+                clientPipe.PipeBroken += new ClientPipe.PipeBrokenHandler(clientPipe_PipeBroken);
+            }
         }
 
         private void DisposeClientPipe()
@@ -381,12 +387,15 @@ namespace PCI273control
             
             pc273Controller.Refresh();
 
-            while (pc273Controller.Status != ServiceControllerStatus.Running)
+            DateTime startDeadline = DateTime.Now.AddSeconds(SERVICE_START_TIMEOUT);
+            while (pc273Controller.Status != ServiceControllerStatus.Running && DateTime.Now < startDeadline)
             {
                 pc273Controller.Refresh();
             }
             
             btnServiceControll.Enabled = true;
+
+            if (pc273Controller.Status != ServiceControllerStatus.Running) return;  //it failed or stopped while starting
 
             UpdateServiceControls(ServiceControllerStatus.Running);
 
