@@ -4,12 +4,14 @@
 // calls. The service's program is the registry value ImagePath of     *
 // HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\<name>; it is  *
 // started by Debian's mono-service with a lock file in the temp       *
-// folder, is Running while the lock file's process lives and is       *
-// stopped with SIGTERM, so that its OnStop runs; its lock file goes   *
-// first, as a stopping service is no longer Running.                  *
+// folder, is Running while the lock file's process lives and catches  *
+// SIGTERM (mono-service sets that up once OnStart has returned), and  *
+// is stopped with SIGTERM, so that its OnStop runs; its lock file     *
+// goes first, as a stopping service is no longer Running.             *
 //**********************************************************************
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Microsoft.Win32;
 
 namespace System.ServiceProcess
@@ -22,6 +24,8 @@ namespace System.ServiceProcess
 
     public class ServiceController
     {
+        private const ulong SIGTERM_MASK = 1 << (15 - 1);
+
         private string _ServiceName;
         private ServiceControllerStatus _Status;
 
@@ -67,13 +71,14 @@ namespace System.ServiceProcess
             }
         }
 
-        // The id that mono-service wrote into the lock file, while that process lives; else 0
+        // The id that mono-service wrote into the lock file, while that process lives and catches SIGTERM; else 0
         private int ServiceProcessId()
         {
             try
             {
                 int pid = int.Parse(File.ReadAllText(LockFile).Trim());
-                return Directory.Exists("/proc/" + pid) ? pid : 0;
+                string caught = File.ReadAllLines("/proc/" + pid + "/status").First(line => line.StartsWith("SigCgt:"));
+                return (Convert.ToUInt64(caught.Substring("SigCgt:".Length).Trim(), 16) & SIGTERM_MASK) != 0 ? pid : 0;
             }
             catch (Exception e) when (e is IOException || e is FormatException)
             {
