@@ -69,13 +69,13 @@ namespace PCI273service
                             PipeDirection.InOut, MAX_NUMBERS_OF_THREADS, TRANSMISSION_MODE, PipeOptions.Asynchronous,
                             1000, 1000, _PipeSecurity);
 
-                        pipeServer.BeginWaitForConnection(new AsyncCallback(PipeCallBack), null);
+                        pipeServer.BeginWaitForConnection(new AsyncCallback(QueuePipeCallBack), null);
                         _Status = STATUS_WAITING_FOR_CONNECTION;
                     }
                     else if (_Status == STATUS_INITIALIZE)
                     {
 
-                        pipeServer.BeginWaitForConnection(new AsyncCallback(PipeCallBack), null);
+                        pipeServer.BeginWaitForConnection(new AsyncCallback(QueuePipeCallBack), null);
                         _Status = STATUS_WAITING_FOR_CONNECTION;
                     }
                 }
@@ -85,6 +85,12 @@ namespace PCI273service
 
             pipeServer.Dispose();
             pipeServer = null;
+        }
+
+        // Mono calls back at once, in this worker's thread, for a client that waits already: call back from the thread pool, as Windows does
+        private void QueuePipeCallBack(IAsyncResult ar)
+        {
+            ThreadPool.QueueUserWorkItem(state => PipeCallBack(ar));
         }
 
         private void PipeCallBack(IAsyncResult ar)
