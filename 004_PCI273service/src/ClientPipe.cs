@@ -39,7 +39,7 @@ namespace PCI273control
         private bool OpenPipe()
         {
             bool _PipeIsConnected = false;
-            pipeClient = pipeClient = new NamedPipeClientStream(".", "ES273PIPE",
+            pipeClient = new NamedPipeClientStream(".", "ES273PIPE",
             PipeDirection.InOut, PipeOptions.None,
             TokenImpersonationLevel.Impersonation);
 

@@ -28,7 +28,7 @@ namespace CustomInstallAction
 
             try
             {
-                dir = Context.Parameters["TargetDir"].ToString(); ;
+                dir = Context.Parameters["TargetDir"].ToString();
             }
             catch
             {

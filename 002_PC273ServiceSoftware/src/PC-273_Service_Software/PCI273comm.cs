@@ -106,7 +106,7 @@ namespace PCI273service
             }
             else
             {
-                PCItime.CanUpdateTime = true;;
+                PCItime.CanUpdateTime = true;
             }
 
             return PCItime;
