@@ -17,7 +17,7 @@ namespace PCI273service
             CodeThread.Start();
         }
 
-        public TimeCodeInfo TimceCode
+        public TimeCodeInfo TimeCode
         {
             get
             {
