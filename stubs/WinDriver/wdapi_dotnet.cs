@@ -13,6 +13,7 @@ namespace Jungo.wdapi_dotnet
 {
     public enum WD_ERROR_CODES : uint
     {
+        WD_STATUS_SUCCESS = 0,
         WD_INVALID_PARAMETER = 0x20000001,
         WD_SYSTEM_INTERNAL_ERROR = 0x20000007
     }

@@ -40,7 +40,7 @@ namespace PCI273service
             uint dwStatus = 0;
 
             dwStatus = Init();
-            if ((uint)0 == dwStatus) dwStatus = OpenDevice();
+            if ((uint)WD_ERROR_CODES.WD_STATUS_SUCCESS == dwStatus) dwStatus = OpenDevice();
 
             return dwStatus;
         }
@@ -131,14 +131,14 @@ namespace PCI273service
             /* Retrieve the device's resources information */
             dwStatus = wdc_lib_decl.WDC_PciGetDeviceInfo(ref deviceInfo);
 
-            if ((uint)0 != dwStatus)
+            if ((uint)WD_ERROR_CODES.WD_STATUS_SUCCESS != dwStatus)
                 return dwStatus;
 
             /* Open a PCI device */
             dwStatus = wdc_lib_decl.WDC_PciDeviceOpen(ref m_wdcDevice, ref deviceInfo, 
                 new IntPtr(), new IntPtr(), "", new IntPtr());
 
-            if ((uint)0 != dwStatus)
+            if ((uint)WD_ERROR_CODES.WD_STATUS_SUCCESS != dwStatus)
             {
                 return dwStatus;
             }
@@ -184,13 +184,13 @@ namespace PCI273service
             dwStatus = wdc_lib_decl.WDC_SetDebugOptions(wdc_lib_consts.WDC_DBG_DEFAULT,
                 null);
 
-            if ((uint)0 != dwStatus)
+            if ((uint)WD_ERROR_CODES.WD_STATUS_SUCCESS != dwStatus)
                 return dwStatus;
 
             dwStatus = wdc_lib_decl.WDC_DriverOpen(wdc_lib_consts.WDC_DRV_OPEN_DEFAULT,
                 JUNGOTEST_DEFAULT_LICENSE_STRING);
 
-            if ((uint)0 != dwStatus)
+            if ((uint)WD_ERROR_CODES.WD_STATUS_SUCCESS != dwStatus)
                 return dwStatus;
 
             return GetDevice();
@@ -205,7 +205,7 @@ namespace PCI273service
             dwStatus = wdc_lib_decl.WDC_PciScanDevices(JUNGOTEST_DEFAULT_VENDOR_ID,
                 JUNGOTEST_DEFAULT_DEVICE_ID, scanResult);
 
-            if ((uint)0 != dwStatus)
+            if ((uint)WD_ERROR_CODES.WD_STATUS_SUCCESS != dwStatus)
                 return dwStatus;
 
             if (0 == scanResult.dwNumDevices)
@@ -222,7 +222,7 @@ namespace PCI273service
                     scanResult.deviceId[i].dwDeviceId, slot);
             }
 
-            return (uint)0;
+            return (uint)WD_ERROR_CODES.WD_STATUS_SUCCESS;
 
         }
 
